@@ -553,7 +553,7 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 				
 				po["name"]	 = venue.name;
 				po["address"]= venue.address;
-				po["id"]	 = venue.id;
+				po["venueid"] = venue.id;
 				po["city"]	 = venue.city;
 				po["lat"]	 = venue.lat;
 				po["lng"]	 = venue.lng;
