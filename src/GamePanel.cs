@@ -530,9 +530,8 @@ public class GamePanel : MonoBehaviour, ModalPopupDelegate
 		if (score >= MAX_SCORE)
 			ModalPopup.ShowOkMsg("Max Coins", "You have reached the maxiumum coins that can be earned.  See the Redeem page from the main menu for instructions for spending them.  Once you have redeemed them, you can earn coins again.");
 		GameMainMenu.Instance.OnShowGameOver();
-		// This resets score to 0, so the analytics call below reports 0.
-		ShutdownGame(true);
 		ParseHandler.AnalyticsEvent("EarnedCoins", score.ToString());
+		ShutdownGame(true);
 	}
 
 	protected IEnumerator	SlowLevelOver(bool progress)

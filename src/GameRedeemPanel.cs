@@ -93,6 +93,7 @@ public class GameRedeemPanel : MonoBehaviour, ModalPopupDelegate
 		{
 			NGUITools.SetActive(contentWidget.gameObject, false);
 			NGUITools.SetActive(redeemWidget.gameObject, true);
+			NGUITools.SetActive(redeemBtn.gameObject, true);
 		}
 	}
 

@@ -159,6 +159,7 @@ public class MainMenu : MonoBehaviour {
 	public void OnMapBtn() {
 		// Null category shows the map unfiltered.
 		mapPanel.Category = null;
+		mapPanel.Venue = null;
 		PushPanel(mapPanel.gameObject, mapPanel);
 		ParseHandler.AnalyticsEvent("Map");
 	}

@@ -21,7 +21,7 @@ public sealed class App
 	static readonly StandInServers servers = StandInServers.Start(ports[0], ports[1], ports.Skip(2).ToArray());
 
 	public readonly StringWriter Output = new StringWriter();
-	public readonly string Store = Path.Combine(Path.GetTempPath(), "parse-" + Guid.NewGuid().ToString("N"));
+	public readonly string Store = Path.Combine(Path.GetTempPath(), "parse-tests-" + Environment.ProcessId);
 	public readonly Player Player;
 
 	/// <summary>A fresh start of the app: its statics as at launch, a copy of the sample Parse store.</summary>
@@ -34,6 +34,8 @@ public sealed class App
 			if (f.Value is IList || f.Value is IDictionary)
 				f.Value.GetType().GetMethod("Clear").Invoke(f.Value, null);
 		}
+		if (Directory.Exists(Store))
+			Directory.Delete(Store, true);
 		Directory.CreateDirectory(Store);
 		File.Copy(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/parse-data/Venue.json"), Path.Combine(Store, "Venue.json"));
 		Environment.SetEnvironmentVariable("PARSE_DATA", Store);

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Threading.Tasks;
 
@@ -31,6 +32,7 @@ namespace Parse
 		}
 
 		internal static readonly object storeLock = new object();
+		internal static readonly JsonSerializerOptions json = new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 	}
 
 	public class ParseObject
@@ -79,7 +81,7 @@ namespace Parse
 						? JsonSerializer.Deserialize<List<Dictionary<string, object>>>(File.ReadAllText(file))
 						: new List<Dictionary<string, object>>();
 					rows.Add(values);
-					File.WriteAllText(file, JsonSerializer.Serialize(rows, new JsonSerializerOptions { WriteIndented = true }));
+					File.WriteAllText(file, JsonSerializer.Serialize(rows, ParseClient.json));
 				}
 			});
 		}
@@ -138,7 +140,8 @@ namespace Parse
 		/// <summary>Appends {"event", "dimensions"} as one line of Analytics.jsonl.</summary>
 		public static Task TrackEventAsync(string name, IDictionary<string, string> dimensions)
 		{
-			string line = JsonSerializer.Serialize(new Dictionary<string, object> { { "event", name }, { "dimensions", dimensions } });
+			string line = JsonSerializer.Serialize(new Dictionary<string, object> { { "event", name }, { "dimensions", dimensions } },
+				new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
 			return Task.Run(() =>
 			{
 				lock (ParseClient.storeLock)

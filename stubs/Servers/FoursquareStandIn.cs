@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -53,13 +54,13 @@ sealed class FoursquareStandIn
 			StandInServers.Send(ctx, 404, "text/plain", new byte[0]);
 	}
 
-	// categoryId: a category with that id; query: the name contains it; near: names the venue's city.
+	// categoryId: a category with that id; query: the name holds one of its words; near: names the venue's city.
 	static bool Matches(JsonNode venue, NameValueCollection query)
 	{
 		bool category = query["categoryId"] == null;
 		foreach (JsonNode cat in venue["categories"].AsArray())
 			category |= (string)cat["id"] == query["categoryId"];
-		return category && (query["query"] == null || Has((string)venue["name"], query["query"]))
+		return category && (query["query"] == null || query["query"].Split(' ').Any(word => Has((string)venue["name"], word)))
 			&& (query["near"] == null || Has(query["near"], (string)venue["location"]["city"]));
 	}
 
