@@ -10,6 +10,7 @@ public static class Build
 		if (parent != null)
 		{
 			go.transform.parent = parent.transform;
+			go.transform.localScale = Vector3.one;
 			go.layer = parent.layer;
 		}
 		go.SetActive(active);

@@ -14,6 +14,7 @@ public class Player
 	readonly bool realTime;
 	readonly Stopwatch clock = Stopwatch.StartNew();
 	long frames;
+	bool inputSinceFrame;
 
 	/// <summary>realTime paces the frames by the clock; otherwise they run as fast as they can.</summary>
 	public Player(bool realTime)
@@ -26,6 +27,7 @@ public class Player
 	public void Frame()
 	{
 		Engine.Step(FRAME_SECS);
+		inputSinceFrame = false;
 		frames++;
 		if (realTime)
 		{
@@ -48,6 +50,11 @@ public class Player
 		string arg = words.Length > 1 ? words[1] : string.Empty;
 		string name = arg.Split(' ')[0];
 		string rest = arg.Length > name.Length ? arg.Substring(name.Length + 1) : string.Empty;
+		// A user's inputs come at least a frame apart.
+		bool input = words[0] != "wait" && words[0] != "screen" && words[0] != "quit";
+		if (input && inputSinceFrame)
+			Frame();
+		inputSinceFrame = input;
 		GameObject go = Find(name);
 		switch (words[0])
 		{
@@ -155,7 +162,7 @@ public class Player
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			if (c is UILabel)
-				sb.Append(" \"").Append(((UILabel)c).text.Replace("\n", " | ")).Append('"');
+				sb.Append(" \"").Append((((UILabel)c).text ?? string.Empty).Replace("\n", " | ")).Append('"');
 			else if (c is UISprite)
 				sb.Append(" [").Append(((UISprite)c).spriteName).Append(']');
 			if (c is UIWidget && ((UIWidget)c).alpha <= 0)

@@ -48,6 +48,7 @@ public class UniWebView : MonoBehaviour
 	class PageLoad
 	{
 		public string url;
+		public bool begun;
 		public float showAt;
 		public volatile bool done;
 		public string error;
@@ -58,26 +59,31 @@ public class UniWebView : MonoBehaviour
 
 	public void Load() { Load(url); }
 
+	/// <summary>As the native view does, it reports the load's begin on a later frame.</summary>
 	public void Load(string pageUrl)
 	{
-		PageLoad load = new PageLoad { url = pageUrl, showAt = Time.time + RENDER_SECS };
-		loading = load;
-		if (OnLoadBegin != null)
-			OnLoadBegin(this, pageUrl);
-		if (pageUrl.StartsWith("file://"))
-		{
-			string path = new Uri(pageUrl).LocalPath;
-			load.error = File.Exists(path) ? null : "File not found: " + path;
-			load.done = true;
-		}
-		else
-			WWW.Fetch(pageUrl, (body, error) => { load.error = error; load.done = true; });
+		loading = new PageLoad { url = pageUrl };
 	}
 
 	void Update()
 	{
 		PageLoad load = loading;
-		if (load != null && load.done && Time.time >= load.showAt)
+		if (load != null && !load.begun)
+		{
+			load.begun = true;
+			load.showAt = Time.time + RENDER_SECS;
+			if (OnLoadBegin != null)
+				OnLoadBegin(this, load.url);
+			if (load.url.StartsWith("file://"))
+			{
+				string path = new Uri(load.url).LocalPath;
+				load.error = File.Exists(path) ? null : "File not found: " + path;
+				load.done = true;
+			}
+			else
+				WWW.Fetch(load.url, (body, error) => { load.error = error; load.done = true; });
+		}
+		else if (load != null && load.done && Time.time >= load.showAt)
 		{
 			loading = null;
 			if (load.error == null)
