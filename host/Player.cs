@@ -54,25 +54,22 @@ public class Player
 		bool input = words[0] != "wait" && words[0] != "screen" && words[0] != "quit";
 		if (input && inputSinceFrame)
 			Frame();
-		inputSinceFrame = input;
 		GameObject go = Find(name);
 		switch (words[0])
 		{
 		case "click":
-			go = go ?? FindByText(arg);
-			if (go != null)
-				go.SendMessage("OnClick");
-			break;
 		case "hold":
-			// Pressed for the time given, then released, which is a tap.
+			// A button is pressed for a frame, or the time given, and released, which is a tap.
+			go = go ?? FindByText(arg);
 			UIButton button = go == null ? null : go.GetComponent<UIButton>();
-			if (button != null)
+			if (button != null && button.isEnabled)
 			{
 				button.state = UIButtonColor.State.Pressed;
-				Wait(float.Parse(rest));
+				Wait(words[0] == "hold" ? float.Parse(rest) : FRAME_SECS);
 				button.state = UIButtonColor.State.Normal;
-				go.SendMessage("OnClick");
 			}
+			if (go != null)
+				go.SendMessage("OnClick");
 			break;
 		case "key":
 			// The phone's back key reaches a shown web view as Android's key code 4, and the app.
@@ -114,6 +111,7 @@ public class Player
 		}
 		if (go == null && (words[0] == "click" || words[0] == "hold" || words[0] == "choose" || words[0] == "send"))
 			Engine.Out.WriteLine("nothing named " + name + " is showing");
+		inputSinceFrame = input;
 		return true;
 	}
 
@@ -176,7 +174,7 @@ public class Player
 			else if (c is UniWebView && ((UniWebView)c).visible)
 				sb.Append(" webview ").Append(((UniWebView)c).currentUrl);
 			else if (c is AudioSource && ((AudioSource)c).isPlaying && ((AudioSource)c).clip != null)
-				sb.Append(" playing ").Append(((AudioSource)c).clip.name);
+				sb.Append(((AudioSource)c).mute ? " muted " : " playing ").Append(((AudioSource)c).clip.name);
 		}
 		sb.Append('\n');
 		foreach (GameObject child in Engine.Children(go))
