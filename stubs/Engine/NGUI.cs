@@ -56,7 +56,6 @@ public class UITexture : UIWidget
 
 public class UIPanel : MonoBehaviour
 {
-	public float alpha = 1;
 }
 
 public class UIRoot : MonoBehaviour
@@ -226,15 +225,8 @@ public class TweenAlpha : UITweener
 
 	public float value
 	{
-		get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.alpha : GetComponent<UIPanel>().alpha; }
-		set
-		{
-			UIWidget w = GetComponent<UIWidget>();
-			if (w != null)
-				w.alpha = value;
-			else
-				GetComponent<UIPanel>().alpha = value;
-		}
+		get { return GetComponent<UIWidget>().alpha; }
+		set { GetComponent<UIWidget>().alpha = value; }
 	}
 
 	protected override void OnUpdate(float f) { value = Mathf.Lerp(from, to, f); }

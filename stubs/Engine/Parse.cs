@@ -42,8 +42,6 @@ namespace Parse
 
 		public ParseObject(string className) { this.className = className; }
 
-		public string ClassName { get { return className; } }
-
 		public object this[string key]
 		{
 			get { return values[key]; }

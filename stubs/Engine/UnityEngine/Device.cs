@@ -29,7 +29,7 @@ namespace UnityEngine
 		public static int height { get { return Landscape ? SHORT_SIDE : LONG_SIDE; } }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public struct Touch
 	{
@@ -58,7 +58,7 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 	}
 
-	public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android }
+	public enum RuntimePlatform { IPhonePlayer, Android }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
@@ -72,13 +72,11 @@ namespace UnityEngine
 
 		/// <summary>As in Unity, the level loads at the end of the frame.</summary>
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
-		public static string loadedLevelName { get { return Engine.LoadedLevel; } }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 	}
 

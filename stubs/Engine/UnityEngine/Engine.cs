@@ -26,11 +26,8 @@ namespace UnityEngine
 
 		/// <summary>Where the device's visible output (OpenURL) goes.</summary>
 		public static TextWriter Out = Console.Out;
-		/// <summary>Exceptions thrown by scripts, logged and counted as Unity does.</summary>
-		public static int Errors;
 		/// <summary>When set, each frame first waits for the HTTP requests in flight.</summary>
 		public static bool WaitForNetwork;
-		public static string LoadedLevel { get; private set; }
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
@@ -65,7 +62,6 @@ namespace UnityEngine
 			foreach (GameObject go in roots.ToList())
 				if (!go.keepOnLoad)
 					DestroyNow(go);
-			LoadedLevel = name;
 			Build(scenes[name]);
 		}
 
@@ -272,9 +268,9 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>An exception thrown by a script is logged, as Unity does, and the frame goes on.</summary>
 		internal static void Fail(Exception e)
 		{
-			Errors++;
 			Debug.LogError(e.ToString());
 		}
 

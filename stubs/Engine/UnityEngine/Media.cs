@@ -26,7 +26,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum AudioType { UNKNOWN, MPEG, OGGVORBIS, WAV }
+	public enum AudioType { UNKNOWN, MPEG }
 
 	public class WWW : IDisposable
 	{
