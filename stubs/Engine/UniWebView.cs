@@ -74,6 +74,8 @@ public class UniWebView : MonoBehaviour
 			load.showAt = Time.time + RENDER_SECS;
 			if (OnLoadBegin != null)
 				OnLoadBegin(this, load.url);
+			if (loading != load)
+				return;	// stopped, or another load began
 			if (load.url.StartsWith("file://"))
 			{
 				string path = new Uri(load.url).LocalPath;
