@@ -1,6 +1,7 @@
 // Stand-in for the Unity player on the phone: starts the first scene, runs the frames at 60 a
 // second, takes the user's typed commands (taps, keys, pushes, ...) and prints the screen.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
@@ -115,12 +116,12 @@ public class Player
 		return true;
 	}
 
-	static System.Collections.Generic.IEnumerable<GameObject> All(GameObject go)
+	static IEnumerable<GameObject> All(GameObject go)
 	{
 		return new[] { go }.Concat(Engine.Children(go).SelectMany(All));
 	}
 
-	static System.Collections.Generic.IEnumerable<GameObject> Showing()
+	static IEnumerable<GameObject> Showing()
 	{
 		return Engine.Roots.SelectMany(All).Where(g => g.activeInHierarchy);
 	}

@@ -21,8 +21,18 @@ static class Program
 			string line;
 			if (!lines.TryDequeue(out line))
 				player.Frame();
-			else if (line.Trim().Length > 0 && !player.Run(line))
-				break;
+			else if (line.Trim().Length > 0)
+			{
+				try
+				{
+					if (!player.Run(line))
+						break;
+				}
+				catch (Exception e) when (e is FormatException || e is ArgumentException)
+				{
+					Console.WriteLine("cannot read: " + line);
+				}
+			}
 		}
 	}
 }
