@@ -87,8 +87,9 @@ public class MapPanel : MonoBehaviour, PanelLifecycle
 
 	public void OnPinClicked()
 	{
+		// A venue uploaded from the white list has no main category.
 		Venue v = UIButton.current.GetComponent<VenueBtn>().Venue;
-		MainMenu.Instance.OnViewVenue(v, v.mainCats[0].name);
+		MainMenu.Instance.OnViewVenue(v, (v.mainCats.Count > 0) ? v.mainCats[0].name : string.Empty);
 	}
 
 	/// <summary>

@@ -148,7 +148,8 @@ public class VenueTests
 		app.Run("send MainMenu UploadWhiteListToParse");
 		for (int i = 0; i < 100 && !File.ReadAllText("Venue.json").Contains("\"venueid\": \"k1\""); i++)
 			app.Run("wait 0.1");
-		app.Run("click MapBtn").Until("Harbor Kayaks");
+		app.Run("click MapBtn").Until("Harbor Kayaks").Run("click Harbor Kayaks");
+		Assert.Contains("NameLbl \"Harbor Kayaks\"", app.Screen);
 		VenueList list = MainMenu.GetVenueList();
 		Assert.Equal("9 Dock Rd", list.FindVenueById("k1").address);
 		Assert.Equal("Square Taqueria", list.FindVenue("Sqare Taqeria").name);
