@@ -56,6 +56,7 @@ public class Player
 		if (input && inputSinceFrame)
 			Frame();
 		GameObject go = Find(name);
+		UniWebView web;
 		switch (words[0])
 		{
 		case "click":
@@ -74,7 +75,7 @@ public class Player
 			break;
 		case "key":
 			// The phone's back key reaches a shown web view as Android's key code 4, and the app.
-			UniWebView web = ShownWebView();
+			web = ShownWebView();
 			if (web != null)
 				web.ReceiveKeyCode(4);
 			Input.SendKeyUp((KeyCode)Enum.Parse(typeof(KeyCode), arg));
@@ -84,8 +85,9 @@ public class Player
 				go.GetComponent<UIPopupList>().value = rest;
 			break;
 		case "link":
-			if (ShownWebView() != null)
-				ShownWebView().Load(arg);
+			web = ShownWebView();
+			if (web != null)
+				web.Load(arg);
 			break;
 		case "push":
 			ParsePush.Deliver(arg);
@@ -94,7 +96,7 @@ public class Player
 			Application.internetReachability = arg == "on" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 			break;
 		case "send":
-			go = Engine.Roots.SelectMany(All).LastOrDefault(g => g.name == name);
+			go = Engine.AllLive().LastOrDefault(g => g.name == name);
 			if (go != null)
 				go.SendMessage(rest);
 			break;
@@ -116,14 +118,9 @@ public class Player
 		return true;
 	}
 
-	static IEnumerable<GameObject> All(GameObject go)
-	{
-		return new[] { go }.Concat(Engine.Children(go).SelectMany(All));
-	}
-
 	static IEnumerable<GameObject> Showing()
 	{
-		return Engine.Roots.SelectMany(All).Where(g => g.activeInHierarchy);
+		return Engine.AllLive().Where(g => g.activeInHierarchy);
 	}
 
 	/// <summary>The showing object of that name, the one drawn last when there are several.</summary>

@@ -81,12 +81,18 @@ public sealed class App
 
 	public string Screen { get { return Player.Screen(); } }
 
-	/// <summary>Steps frames, a little slower than the machine can, until the screen shows text.</summary>
+	/// <summary>Steps frames until the screen shows text.</summary>
 	public App Until(string text, float maxSeconds = 15)
 	{
-		for (float t = 0; !Screen.Contains(text); t += Player.FRAME_SECS)
+		return Until(() => Screen.Contains(text), "never showed " + text, maxSeconds);
+	}
+
+	/// <summary>Steps frames, a little slower than the machine can, until done.</summary>
+	public App Until(Func<bool> done, string failure, float maxSeconds = 15)
+	{
+		for (float t = 0; !done(); t += Player.FRAME_SECS)
 		{
-			Assert.True(t < maxSeconds, "never showed " + text + ":\n" + Screen);
+			Assert.True(t < maxSeconds, failure + ":\n" + Screen);
 			Player.Frame();
 			Thread.Sleep(1);
 		}
@@ -101,11 +107,13 @@ public sealed class App
 	{
 		string file = Path.Combine(Store, "Analytics.jsonl");
 		string line = "{\"event\":\"" + eventName + "\",\"dimensions\":" + (value == null ? "null" : "{\"value\":\"" + value + "\"}");
-		for (int i = 0; !File.Exists(file) || !File.ReadAllText(file).Contains(line); i++)
-		{
-			Assert.True(i < 300, "no analytics event " + line);
-			Thread.Sleep(10);
-		}
+		Until(() => File.Exists(file) && File.ReadAllText(file).Contains(line), "no analytics event " + line);
+	}
+
+	/// <summary>The components of that kind on the children of the showing object of that name.</summary>
+	public IEnumerable<T> Items<T>(string parent) where T : class
+	{
+		return Find<Transform>(parent).Cast<Transform>().Select(t => t.GetComponent<T>());
 	}
 
 	public T Find<T>(string name) where T : class { return global::Player.Find(name).GetComponent<T>(); }

@@ -6,7 +6,7 @@ public class MapTests
 {
 	static string[] Pins(App app)
 	{
-		return app.Find<Transform>("Map").Cast<Transform>().Select(t => t.GetComponent<VenueBtn>().Venue.name).ToArray();
+		return app.Items<VenueBtn>("Map").Select(b => b.Venue.name).ToArray();
 	}
 
 	[Fact]

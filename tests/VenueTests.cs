@@ -13,8 +13,7 @@ public class VenueTests
 		Assert.True(app.Showing("__LoadingPopup(Clone)"));
 		app.Until("Cat_Shop");
 		Assert.False(app.Showing("__LoadingPopup(Clone)"));
-		string[] cats = app.Find<Transform>("Grid").Cast<Transform>().Select(t => t.GetComponent<LocationCatBtn>().Category).ToArray();
-		Assert.Equal(new[] { "Arts & Entertainment", "Food", "Nightlife", "Parking", "Shopping" }, cats);
+		Assert.Equal(new[] { "Arts & Entertainment", "Food", "Nightlife", "Parking", "Shopping" }, app.Items<LocationCatBtn>("Grid").Select(b => b.Category));
 		Assert.Contains("Icon [Cat_Arts]", app.Screen);
 		Assert.Contains("Icon [Cat_Parking]", app.Screen);
 		app.Recorded("Venues");
@@ -27,8 +26,7 @@ public class VenueTests
 		File.WriteAllText(Path.Combine(app.Store, "Venue.json"), "[{\"venueid\":\"a\",\"maincat\":\"Parking ,Food\"},"
 			+ "{\"venueid\":\"b\",\"maincat\":\" Nightlife, Food\"},{\"venueid\":\"c\",\"maincat\":\"Food\"},{\"maincat\":\"Ghost\"}]");
 		app.Run("click LocationsBtn").Until("Cat_Parking");
-		string[] cats = app.Find<Transform>("Grid").Cast<Transform>().Select(t => t.GetComponent<LocationCatBtn>().Category).ToArray();
-		Assert.Equal(new[] { "Food", "Nightlife", "Parking" }, cats);
+		Assert.Equal(new[] { "Food", "Nightlife", "Parking" }, app.Items<LocationCatBtn>("Grid").Select(b => b.Category));
 	}
 
 	[Fact]
@@ -48,8 +46,7 @@ public class VenueTests
 	{
 		App app = new App().Run("click LocationsBtn").Until("Cat_Food").Run("click Arts & Entertainment");
 		Assert.Contains("TitleLbl \"ARTS & ENTERTAINMENT\"", app.Screen);
-		string[] venues = app.Find<Transform>("Grid").Cast<Transform>().Select(t => t.GetComponent<VenueBtn>().Venue.name).ToArray();
-		Assert.Equal(new[] { "Little Theatre on Oak", "Fry Street Music Hall" }, venues);
+		Assert.Equal(new[] { "Little Theatre on Oak", "Fry Street Music Hall" }, app.Items<VenueBtn>("Grid").Select(b => b.Venue.name));
 		app.Recorded("VenueCat", "Arts & Entertainment");
 		app.Run("key Escape", "wait 0.1");
 		Assert.True(app.Showing("LocationPanel"));
@@ -101,8 +98,7 @@ public class VenueTests
 		Directory.SetCurrentDirectory(app.Store);
 		File.WriteAllText("venuenames.txt", "Square Taquria\t112 N Elm St.\nSquare Garden\t112 N Elm St\nTavern\t999 Far Away Blvd\nCoffee\t230 N Elm St\n");
 		app.Run("send MainMenu FindVenues");
-		for (int i = 0; i < 100 && !File.Exists("foundvenues.txt"); i++)
-			app.Run("wait 0.1");
+		app.Until(() => File.Exists("foundvenues.txt"), "no foundvenues.txt");
 		string[] rows = File.ReadAllLines("foundvenues.txt");
 		Assert.Equal(3, rows.Length);
 		Assert.StartsWith("Square Taquria\t112 N Elm St.\tSquare Taqueria\tTrue\t5a1d0e7c4b2f9a0012c3d401\t112 N Elm St\tDenton\t33.21561\t-97.13221\tMexican Food\t", rows[1]);
@@ -146,8 +142,7 @@ public class VenueTests
 		Directory.SetCurrentDirectory(app.Store);
 		File.WriteAllText("whitelist.txt", "header\nHarbor Kayaks\t\tHarbor Kayaks\tTrue\tk1\t9 Dock Rd\tDenton\t33.2\t-97.1\tBoats\tb1\n");
 		app.Run("send MainMenu UploadWhiteListToParse");
-		for (int i = 0; i < 100 && !File.ReadAllText("Venue.json").Contains("\"venueid\": \"k1\""); i++)
-			app.Run("wait 0.1");
+		app.Until(() => File.ReadAllText("Venue.json").Contains("\"venueid\": \"k1\""), "k1 not saved");
 		app.Run("click MapBtn").Until("Harbor Kayaks").Run("click Harbor Kayaks");
 		Assert.Contains("NameLbl \"Harbor Kayaks\"", app.Screen);
 		VenueList list = MainMenu.GetVenueList();

@@ -33,6 +33,7 @@ namespace Parse
 
 		internal static readonly object storeLock = new object();
 		internal static readonly JsonSerializerOptions json = new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+		internal static readonly JsonSerializerOptions jsonLine = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 	}
 
 	public class ParseObject
@@ -138,8 +139,7 @@ namespace Parse
 		/// <summary>Appends {"event", "dimensions"} as one line of Analytics.jsonl.</summary>
 		public static Task TrackEventAsync(string name, IDictionary<string, string> dimensions)
 		{
-			string line = JsonSerializer.Serialize(new Dictionary<string, object> { { "event", name }, { "dimensions", dimensions } },
-				new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+			string line = JsonSerializer.Serialize(new Dictionary<string, object> { { "event", name }, { "dimensions", dimensions } }, ParseClient.jsonLine);
 			return Task.Run(() =>
 			{
 				lock (ParseClient.storeLock)

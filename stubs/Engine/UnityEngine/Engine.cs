@@ -117,7 +117,8 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static IEnumerable<GameObject> AllLive()
+		/// <summary>Every object of the scene, active or not, parents before children.</summary>
+		public static IEnumerable<GameObject> AllLive()
 		{
 			return roots.ToList().SelectMany(Tree);
 		}
