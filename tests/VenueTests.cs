@@ -32,13 +32,13 @@ public class VenueTests
 	[Fact]
 	public void AFailedStoreQueryShowsWebServiceUnavailableAndOkReturnsToTheMainMenu()
 	{
-		App app = new App();
-		Directory.Delete(app.Store, true);
-		app.Run("click LocationsBtn").Until("Web Service Unavailable");
+		App app = new App().Run("offline on", "click LocationsBtn").Until("Web Service Unavailable");
 		Assert.False(app.Showing("LocationCatBtn(Clone)"));
 		app.Run("click OkBtn", "wait 0.1");
 		Assert.True(app.Showing("MainButtons"));
 		Assert.DoesNotContain("Web Service", app.Screen);
+		// Back online, the scripts' own WaitForCategories may answer the first tap with the popup once more.
+		app.Run("offline off", "click LocationsBtn").Until("Web Service Unavailable").Run("click OkBtn", "wait 0.1", "click LocationsBtn").Until("Cat_Food");
 	}
 
 	[Fact]

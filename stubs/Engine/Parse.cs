@@ -1,6 +1,7 @@
 // Stand-in for the Parse SDK: the backend is the folder that the setting PARSE_DATA names, one JSON
 // file a class (an array of objects) read by queries and written by saves; analytics events are
-// appended to Analytics.jsonl there; pushes arrive through the host.
+// appended to Analytics.jsonl there; pushes arrive through the host. Every call fails while the
+// device is offline.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +27,7 @@ namespace Parse
 		{
 			if (applicationId == null)
 				throw new InvalidOperationException("ParseClient.Initialize has not run");
-			if (!Directory.Exists(Folder))
+			if (!Directory.Exists(Folder) || UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable)
 				throw new IOException("The Parse store " + Folder + " cannot be reached");
 			return Path.Combine(Folder, className + ".json");
 		}
@@ -117,7 +118,7 @@ namespace Parse
 		/// <summary>Faults when the store can't be reached or read; a class without a file is empty.</summary>
 		public Task<IEnumerable<T>> FindAsync()
 		{
-			return Task.Run(() =>
+			Task<IEnumerable<T>> find = Task.Run(() =>
 			{
 				lock (ParseClient.storeLock)
 				{
@@ -129,6 +130,9 @@ namespace Parse
 							.Select(row => (T)ParseObject.FromJson(className, row)).ToList().AsEnumerable();
 				}
 			});
+			// A request in flight, as a WWW is, which a frame may wait for.
+			UnityEngine.Engine.network.Add(find.ContinueWith(t => { }));
+			return find;
 		}
 	}
 
