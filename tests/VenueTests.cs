@@ -37,7 +37,7 @@ public class VenueTests
 		app.Run("click OkBtn", "wait 0.1");
 		Assert.True(app.Showing("MainButtons"));
 		Assert.DoesNotContain("Web Service", app.Screen);
-		// Back online, the scripts' own WaitForCategories may answer the first tap with the popup once more.
+		// Back online, the scripts' own WaitForCategories answers the first tap with the popup once more.
 		app.Run("offline off", "click LocationsBtn").Until("Web Service Unavailable").Run("click OkBtn", "wait 0.1", "click LocationsBtn").Until("Cat_Food");
 	}
 
