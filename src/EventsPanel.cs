@@ -65,8 +65,8 @@ public class EventsPanel : MonoBehaviour, PanelLifecycle, ModalPopupDelegate
 
     System.Collections.IEnumerator StopLoading(UniWebView webView, string loadingUrl)
     {
-        // Raised while stopping, so a failure reported during the stop is not shown as a network
-        // error.
+        // Raised while stopping, and until the view's failure report for the stop has arrived on a
+        // later frame, so it is not shown as a network error.
         stoppingOnLoad = true;
         webView.Stop();
         webView.Hide();
@@ -75,9 +75,9 @@ public class EventsPanel : MonoBehaviour, PanelLifecycle, ModalPopupDelegate
                                    "The next web page will be displayed in your device's web browser. Continue?",
                                    this,
                                    "launch:" + loadingUrl);
-        stoppingOnLoad = false;
 
         yield return new WaitForSeconds(0.01f);
+        stoppingOnLoad = false;
     }
 
 
@@ -100,7 +100,7 @@ public class EventsPanel : MonoBehaviour, PanelLifecycle, ModalPopupDelegate
     
     public void OnModalPopupOk(string userData)
     {
-        if (userData.Contains("error"))
+        if (userData.Equals("error"))
         {
             Back();
         }

@@ -117,7 +117,7 @@ public class TrainPanel : MonoBehaviour, PanelLifecycle, ModalPopupDelegate
     private IEnumerator StopLoading(UniWebView webView, string loadingUrl)
     {
         // While this flag is set, OnLoadComplete shows no network error for the load being
-        // stopped.
+        // stopped. It is cleared a frame after the stop, once the view has reported it.
         this.stoppingOnLoad = true;
         yield return new WaitForSeconds(0.05f);
         webView.Stop();
@@ -125,8 +125,8 @@ public class TrainPanel : MonoBehaviour, PanelLifecycle, ModalPopupDelegate
         ModalPopup.ShowOkCancelMsg("Launch in Browser?",
             "The next web page will be displayed in your device's web browser. Continue?",
             this, "launch:" + loadingUrl);
-        this.stoppingOnLoad = false;
         yield return new WaitForSeconds(0.01f);
+        this.stoppingOnLoad = false;
     }
 
 	private void OnLoadComplete(UniWebView webView, bool success, 
@@ -164,16 +164,17 @@ public class TrainPanel : MonoBehaviour, PanelLifecycle, ModalPopupDelegate
 	{
         // "error" is the user data sent by ShowNetworkUnavailableMsg. Confirming that message
         // leaves the panel.
-        if (userData.Contains("error"))
+        if (userData.Equals("error"))
         {
             this.Back();
         }
         else if (userData.Contains("launch:"))
         {
-            // If the view has moved off the recorded page, it is reloaded before being shown
-            // again. Cancel does the same.
+            // If the view has moved off the recorded page, it is reloaded, as a first load so that
+            // HandleOnLoadBegin lets it in, before being shown again. Cancel does the same.
             if (!this.webView.currentUrl.Equals(this.lastUrl))
             {
+                this.firstPageLoaded = false;
                 this.webView.Load(this.lastUrl);
             }
             // "launch:abc" gives "abc".
@@ -189,6 +190,7 @@ public class TrainPanel : MonoBehaviour, PanelLifecycle, ModalPopupDelegate
          {
             if (!this.webView.currentUrl.Equals(this.lastUrl))
             {
+                this.firstPageLoaded = false;
                 this.webView.Load(this.lastUrl);
             }
             this.webView.Show();
