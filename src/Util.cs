@@ -65,7 +65,7 @@ public class Util
 	 /// <param name="str">String.</param>
 	 public static string EncodeUnicode(string str)
 	 {
-		  Regex r = new Regex(@"\\[uU]([0-9A-F]{4})");
+		  Regex r = new Regex(@"\\[uU]([0-9A-Fa-f]{4})");
 		  str = r.Replace(str, match =>
 				((char)int.Parse(match.Value.Substring(2), 
 					 System.Globalization.NumberStyles.HexNumber)).ToString()

@@ -51,6 +51,7 @@ public class BuildTests
 		Assert.True(v.hours.isOpen);
 		Assert.Equal("Mon–Fri", v.hours.timeFrames[0].days);
 		Assert.Equal(new[] { "11 AM–2 PM", "5–9 PM" }, v.hours.timeFrames[0].open);
+		Assert.Equal("Noon–10\u202fPM", v.hours.timeFrames[1].open[0]);
 		Assert.Equal("Burgers by the harbor.", v.description);
 		Assert.Contains("public_", Assert.Single(v.photos).prefix);
 		Assert.Equal("21+", Assert.Single(v.specials).fineprint);
