@@ -60,6 +60,7 @@ public class VenuePanel : MonoBehaviour, PanelLifecycle
 
         if (venueImage  != null)
 		{
+            Destroy(venueImage.mainTexture);
             venueImage.mainTexture = null;
         }
 		

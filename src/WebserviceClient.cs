@@ -58,6 +58,7 @@ public class WebserviceClient : MonoBehaviour
 
             currDelegate = null;
         }
+        w.Dispose();
 
         // ready is set before dequeuing, so the queued StartCall starts at once instead of
         // re-queuing itself. Because it does not add to the queue, index 0 is still that call when

@@ -136,8 +136,11 @@ namespace UnityEngine
 
 		static void DestroyNow(Object o)
 		{
-			if (o.destroyed)
+			if (o.destroyed || !(o is GameObject || o is Component))
+			{
+				o.destroyed = true;	// an asset, such as a texture, is only marked
 				return;
+			}
 			GameObject go = o as GameObject;
 			if (go == null)
 			{
