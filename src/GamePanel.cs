@@ -521,8 +521,9 @@ public class GamePanel : MonoBehaviour, ModalPopupDelegate
 	protected void	GameOver()
 	{
 		InitSec();
-		// The score is clamped before it is saved, so the stored balance never exceeds MAX_SCORE.
-		score = Mathf.Min((int)score, MAX_SCORE);
+		// The target score, which the shown score may still be counting toward, is clamped before
+		// it is saved, so the stored balance never exceeds MAX_SCORE.
+		score = Mathf.Min((int)tgtScore, MAX_SCORE);
 		tgtScore = score;
 		// This overwrites the stored balance. Score already includes the earlier balance loaded at
 		// start.
@@ -748,7 +749,7 @@ public class GamePanel : MonoBehaviour, ModalPopupDelegate
 			Vector3 tmpVec = tp.to;
 			tmpVec.x = tmpVec.y;
 			tmpVec.y = 0.0f;
-			if (vPos.x < 0.5f)
+			if (Camera.main.WorldToViewportPoint(pos).x < 0.5f)
 			{
 				tp.to = tmpVec + uiLbl.transform.localPosition;
 			}

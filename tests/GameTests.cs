@@ -128,6 +128,19 @@ public class GameTests
 	}
 
 	[Fact]
+	public void ADigJustBeforeTheLastStunIsSavedInFullThoughTheScoreIsStillCounting()
+	{
+		App app = Game().Run("click PlayBtn").Until("GO!");
+		GamePanel.Instance.OnPlayerStopDig();
+		app.Until("Life3 [Life_BG]").Run("wait 4");
+		GamePanel.Instance.OnPlayerStopDig();
+		app.Until("Life2 [Life_BG]").Run("wait 4");
+		TerrainTile rich = Enumerable.Range(0, 40).Select(i => global::Terrain.Instance.GetTile(i / 8, i % 8)).First(t => t.Coins == 100);
+		app.Run("click " + rich.name).Until("GameOverPanel");
+		Assert.Equal(100, GamePanel.EarnedCoins());
+	}
+
+	[Fact]
 	public void PauseStopsTheGameAndQuitAsksThenLeavesWithoutSavingTheLevel()
 	{
 		App app = Game(40).Run("click PlayBtn").Until("GO!").Run("click TerrainTile_02_02").Until("DynamicLbl \"+");
