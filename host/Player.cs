@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -67,7 +68,7 @@ public class Player
 			if (button != null && button.isEnabled)
 			{
 				button.state = UIButtonColor.State.Pressed;
-				Wait(words[0] == "hold" ? float.Parse(rest) : FRAME_SECS);
+				Wait(words[0] == "hold" ? float.Parse(rest, CultureInfo.InvariantCulture) : FRAME_SECS);
 				button.state = UIButtonColor.State.Normal;
 			}
 			if (go != null)
@@ -101,7 +102,7 @@ public class Player
 				go.SendMessage(rest);
 			break;
 		case "wait":
-			Wait(float.Parse(arg));
+			Wait(float.Parse(arg, CultureInfo.InvariantCulture));
 			break;
 		case "screen":
 			Engine.Out.Write(Screen());

@@ -561,10 +561,11 @@ public class Foursquare : MonoBehaviour, ModalPopupDelegate, UserDelegate, Webse
 	
 	public void OnWebserviceError(WebserviceData wsData, string response)
 	{
-		// The delegate is told first, then the popup is shown. Its OK button returns to the main
-		// menu.
+		// The delegate, if the request has one (VenuesExplore sets none), is told first, then the
+		// popup is shown. Its OK button returns to the main menu.
 		FoursquareDelegate del = (FoursquareDelegate)wsData.UserDelegate;
-		del.OnFoursquareError(response);
+		if (del != null)
+			del.OnFoursquareError(response);
 		
 		ShowNetworkUnavailableMsg();
 	}
@@ -666,7 +667,7 @@ public class Foursquare : MonoBehaviour, ModalPopupDelegate, UserDelegate, Webse
 	public static string GetLLCenterParam()
 	{
 		// Latitude comes first, e.g. "33.21484,-97.13307".
-		return CENTER_LAT.ToString() + "," + CENTER_LONG;
+		return CENTER_LAT.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + CENTER_LONG.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	public void ShowNetworkUnavailableMsg()

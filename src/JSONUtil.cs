@@ -1,3 +1,5 @@
+using System.Globalization;
+
 /// <summary>
 /// Reads typed values out of JSONObject nodes. Each gives the default when the node is absent or
 /// holds another type.
@@ -19,7 +21,7 @@ public class JSONUtil
 
 	public static string GetFloatToString(JSONObject obj, string defaultValue)
 	{
-		return (obj != null && obj.type == JSONObject.Type.NUMBER) ? obj.n.ToString() : defaultValue;
+		return (obj != null && obj.type == JSONObject.Type.NUMBER) ? obj.n.ToString(CultureInfo.InvariantCulture) : defaultValue;
 	}
 
 	public static bool GetBool(JSONObject obj, bool defaultValue)

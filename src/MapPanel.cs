@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -50,6 +51,12 @@ public class MapPanel : MonoBehaviour, PanelLifecycle
 	public void OnVenuesReceived(List<Venue> venues)
 	{
 		JovianUtils.ShowLoadingPopup(false);
+		// Null means the venues could not be loaded. OK on the message returns to the main menu.
+		if (venues == null)
+		{
+			Foursquare.GetInstance().ShowNetworkUnavailableMsg();
+			return;
+		}
 		VenueList list = MainMenu.Instance.VenueList;
 		List<Venue> shown = venues;
 		if (venue != null)
@@ -77,8 +84,8 @@ public class MapPanel : MonoBehaviour, PanelLifecycle
 			GameObject pin = (GameObject)Instantiate(Resources.Load("VenueBtn"));
 			pin.transform.parent = pinContainer.transform;
 			pin.transform.localPosition = new Vector3(
-				(float.Parse(v.lng) - home.x) * pixelsPerDegree,
-				(float.Parse(v.lat) - home.y) * pixelsPerDegree, 0);
+				(float.Parse(v.lng, CultureInfo.InvariantCulture) - home.x) * pixelsPerDegree,
+				(float.Parse(v.lat, CultureInfo.InvariantCulture) - home.y) * pixelsPerDegree, 0);
 			pin.transform.localScale = Vector3.one;
 			pin.GetComponent<VenueBtn>().Venue = v;
 			pin.GetComponent<UIButton>().onClick.Add(new EventDelegate(this, "OnPinClicked"));

@@ -18,6 +18,7 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 	protected List<string> mainCats;
 	protected bool mainCatsReady;
 	protected Venue venueDetailReady;
+	protected bool venueDetailFailed;
 
 	public delegate void OnVenuesReceived(List<Venue> venues);
 	public delegate void OnVenueDetailReceived(Venue venue);
@@ -58,6 +59,7 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 
 	public void OnFoursquareError( string response)
 	{
+		venueDetailFailed = true;
 	}
 
 	public void OnFoursquareVenueInfoSuccess(Venue venue)
@@ -129,6 +131,7 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 	{
 		// Cleared so WaitForVenueDetail waits for this reply, not one left from an earlier venue.
 		venueDetailReady = null;
+		venueDetailFailed = false;
 		Foursquare foursquare = Foursquare.GetInstance();
 
 		if (foursquare)
@@ -289,7 +292,7 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 	{
 		GetVenuesFromParse();
 		
-		while (!venueListReady)
+		while (!venueListReady && !mainCatsReady)
 			yield return null;
 
 		onVenuesReceived (venueList);
@@ -314,10 +317,11 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 	{
 		GetVenueInfo (venue);
 		
-		while (venueDetailReady == null)
+		while (venueDetailReady == null && !venueDetailFailed)
 			yield return null;
 		
-		onVenueDetailsReceived (venueDetailReady);
+		if (venueDetailReady != null)
+			onVenueDetailsReceived (venueDetailReady);
 	}
 
 	protected IEnumerator WaitForCategories(OnCategoriesReceived onCategoriesReceived)
@@ -358,8 +362,8 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 		
 		query.FindAsync().ContinueWith(task =>
         {
-            // On cancel or fault, mainCatsReady is set with mainCats null, so category waiters
-            // resume and receive null.
+            // On cancel or fault, mainCatsReady is set with mainCats null, so category and venue
+            // waiters resume and receive null.
             if (task.IsCanceled)
             {
 				mainCatsReady = true;
@@ -375,7 +379,7 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
             }
             else
             {
-				venueList = new List<Venue>();
+				List<Venue> venues = new List<Venue>();
 				IEnumerable<ParseObject> enu = task.Result;
 				foreach(ParseObject po in enu)
 				{
@@ -395,9 +399,10 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 					// non-empty id.
 					if (venue.id != null && venue.id.Length > 0)
 					{
-						venueList.Add(venue);
+						venues.Add(venue);
 					}
 				}
+				venueList = venues;
 
 				// Set before CreateMainCatList, so venue waiters can resume before the categories
 				// are built.
@@ -442,22 +447,23 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 		// Cleared while the list is rebuilt, so WaitForCategories does not pass on a half-filled
 		// list.
 		mainCatsReady = false;
-		mainCats = new List<string>();
+		List<string> cats = new List<string>();
 
 		foreach (Venue venue in venueList)
 		{
 			for (int i=0;i<venue.mainCats.Count;i++)
 			{
-				if (!mainCats.Contains (venue.mainCats[i].name))
+				if (!cats.Contains (venue.mainCats[i].name))
 				{
-					mainCats.Add (venue.mainCats[i].name);
+					cats.Add (venue.mainCats[i].name);
 				}
 			}
 		}
 
 		// Distinct names, sorted. For example, venues with "Food" and "Bars, Food" give ["Bars",
 		// "Food"].
-		mainCats.Sort ();
+		cats.Sort ();
+		mainCats = cats;
 
 		mainCatsReady = true;
 	}

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -49,6 +50,8 @@ public sealed class App
 		Engine.Out = Output;
 		Engine.WaitForNetwork = true;
 		UnityEngine.Random.seed = 7;
+		// The test device writes numbers with a decimal comma.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Player = new Player(false);
 		if (toMainMenu)
 			Until("LocationsBtn");

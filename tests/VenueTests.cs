@@ -32,7 +32,9 @@ public class VenueTests
 	[Fact]
 	public void AFailedStoreQueryShowsWebServiceUnavailableAndOkReturnsToTheMainMenu()
 	{
-		App app = new App().Run("offline on", "click LocationsBtn").Until("Web Service Unavailable");
+		App app = new App().Run("offline on", "click MapBtn").Until("Web Service Unavailable").Run("click OkBtn", "wait 0.1");
+		Assert.True(app.Showing("MainButtons"));
+		app.Run("click LocationsBtn").Until("Web Service Unavailable");
 		Assert.False(app.Showing("LocationCatBtn(Clone)"));
 		app.Run("click OkBtn", "wait 0.1");
 		Assert.True(app.Showing("MainButtons"));
@@ -129,7 +131,8 @@ public class VenueTests
 	[Fact]
 	public void TheCategorySearchesListTheFoundNames()
 	{
-		App app = new App().Run("send MainMenu GetParkingVenues", "wait 0.5");
+		App app = new App().Run("offline on", "send MainMenu VenuesExplore").Until("Web Service Unavailable").Run("click OkBtn", "offline off");
+		app.Run("send MainMenu GetParkingVenues", "wait 0.5");
 		Assert.Contains("NameList \"Hickory Street Garage | City Hall West Lot | \"", app.Screen);
 		app.Run("send MainMenu GetBARVenues", "wait 0.5");
 		Assert.Contains("NameList \"Courthouse Lane Tavern | \"", app.Screen);

@@ -2,6 +2,7 @@
 // data/venues.json, so that no run reaches the real service.
 using System;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -24,7 +25,9 @@ sealed class FoursquareStandIn
 	{
 		string path = ctx.Request.Url.AbsolutePath.TrimEnd('/');
 		NameValueCollection query = StandInServers.Query(ctx.Request);
-		if (path == "/v2/venues/search")
+		if (query["ll"] != null && query["ll"].Split(',').Count(part => double.TryParse(part, NumberStyles.Float, CultureInfo.InvariantCulture, out _)) != 2)
+			Reply(ctx, 400, null, "Must provide parameter ll as latitude,longitude");
+		else if (path == "/v2/venues/search")
 		{
 			JsonArray found = new JsonArray();
 			foreach (JsonNode venue in venues)
