@@ -186,9 +186,9 @@ public class GamePanel : MonoBehaviour, ModalPopupDelegate
 			score = EarnedCoins();
 			tgtScore = score;
 			numRemainingLives = lifeSprites.Length;
-			foreach (UISprite lblSprite in lifeSprites)
+			foreach (UISprite lifeSprite in lifeSprites)
 			{
-				lblSprite.spriteName = "Life";
+				lifeSprite.spriteName = "Life";
 			}
 			HideStage(false);
 		}
@@ -308,13 +308,12 @@ public class GamePanel : MonoBehaviour, ModalPopupDelegate
 
 	protected void	RefreshMuteState()
 	{
-		AudioSource mgmToggler = audio;
 		bool mute = GameMainMenu.Instance.Mute;
 		player.Mute = mute;
-		mgmToggler.mute = mute;
+		audio.mute = mute;
 		foreach (Chicken chick in chickens)
 		{
-			chick.Mute = mgmToggler.mute;
+			chick.Mute = mute;
 		}
 	}
 
@@ -626,14 +625,14 @@ public class GamePanel : MonoBehaviour, ModalPopupDelegate
 
 		// The upper bound is exclusive. With the defaults, 10 to 49 coins are lost, and both
 		// totals are floored at 0.
-		int numRemainingCoins = UnityEngine.Random.Range(coinLossOnStunMin, coinLossOnStunMax);
-		tgtScore -= numRemainingCoins;
+		int numLostCoins = UnityEngine.Random.Range(coinLossOnStunMin, coinLossOnStunMax);
+		tgtScore -= numLostCoins;
 		if (tgtScore < 0)
 			tgtScore = 0;
-		coinsThisLevel -= numRemainingCoins;
+		coinsThisLevel -= numLostCoins;
 		if (coinsThisLevel < 0)
 			coinsThisLevel = 0;
-		SpawnDynamicLbl(pos, "-" + numRemainingCoins, DynamicLblDirection.Right);
+		SpawnDynamicLbl(pos, "-" + numLostCoins, DynamicLblDirection.Right);
 	}
 
 	public void OnPlayerStunned()

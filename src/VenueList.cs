@@ -516,11 +516,11 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
 		Venue venueMostSimilar = null;
 		foreach (Venue venue in venueList)
 		{
-			float apc = StringUtil.GetPercentageMatch ( name, venue.name );
-			if (apc > mostSimilar)
+			float similarity = StringUtil.GetPercentageMatch ( name, venue.name );
+			if (similarity > mostSimilar)
 			{
 				venueMostSimilar = venue;
-				mostSimilar = apc;
+				mostSimilar = similarity;
 			}
 		}
 
