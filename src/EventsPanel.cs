@@ -41,7 +41,7 @@ public class EventsPanel : MonoBehaviour, PanelLifecycle, ModalPopupDelegate
     {
         // Either key code goes through Back, so it follows the same path as tapping the on-screen
         // button.
-        if (keyCode == 27 || keyCode == 4)
+        if (keyCode == (int)KeyCode.Escape || keyCode == 4)
         {
             Back();
         }

@@ -169,11 +169,8 @@ public class Foursquare : MonoBehaviour, ModalPopupDelegate, UserDelegate, Webse
 		case JSONObject.Type.OBJECT:	
 			for (int i=0; i<obj.list.Count; i++)
 			{			
-				string key = (string)obj.keys[i];
-				JSONObject val = (JSONObject)obj.list[i];
-				
-				Debug.Log(key);
-				DebugJSON(val);
+				Debug.Log(obj.keys[i]);
+				DebugJSON(obj.list[i]);
 			}			
 			break;
 		case JSONObject.Type.ARRAY:

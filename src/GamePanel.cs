@@ -754,7 +754,7 @@ public class GamePanel : MonoBehaviour, ModalPopupDelegate
 			}
 			else
 			{
-				tp.to = uiLbl.transform.localPosition - tmpVec;;
+				tp.to = uiLbl.transform.localPosition - tmpVec;
 			}
 		}
 	}

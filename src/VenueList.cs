@@ -380,8 +380,7 @@ public class VenueList : MonoBehaviour, FoursquareDelegate, UserDelegate
             else
             {
 				List<Venue> venues = new List<Venue>();
-				IEnumerable<ParseObject> enu = task.Result;
-				foreach(ParseObject po in enu)
+				foreach(ParseObject po in task.Result)
 				{
 					Venue venue = new Venue();
 
