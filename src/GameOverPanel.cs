@@ -4,10 +4,6 @@ public class GameOverPanel : MonoBehaviour
 {
 	public UILabel earnedLbl;
 
-	public GameOverPanel()
-	{
-	}
-
 	public void OnAboutToShow()
 	{
 		// Score is the running game total, which starts from the saved balance, so this shows the

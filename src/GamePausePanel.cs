@@ -4,10 +4,6 @@ public class GamePausePanel : MonoBehaviour, ModalPopupDelegate
 {
 	public UIButton toggleMuteBtn;
 
-	public GamePausePanel()
-	{
-	}
-
 	protected void	RefreshMuteState()
 	{
 		// The icon shows the action the button will take, not the current state.

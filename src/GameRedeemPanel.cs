@@ -13,10 +13,6 @@ public class GameRedeemPanel : MonoBehaviour, ModalPopupDelegate
 	protected int topLeftCnt = 0;
 	protected int topRightCnt = 0;
 
-	public GameRedeemPanel()
-	{
-	}
-
 	public void OnAboutToShow()
 	{
 		// This reads the saved balance, not the live score. The selector is capped there, so no
